@@ -350,8 +350,8 @@ namespace PassportPC
                     int t1 = Convert.ToInt32(m["SMBIOSMemoryType"] ?? 0);
                     if (t1 == 24) { memoryType = "DDR3"; break; }
                     if (t1 == 26) { memoryType = "DDR4"; break; }
-                    if (t1 == 30) { memoryType = "DDR5"; break; }
-                    if (t1 == 34) { memoryType = "DDR6"; break; }
+                    if (t1 == 30) { memoryType = "LPDDR4"; break; }
+                    if (t1 == 34) { memoryType = "DDR5"; break; }
 
                     int t2 = Convert.ToInt32(m["MemoryType"] ?? 0);
                     if (t2 == 20) { memoryType = "DDR"; break; }

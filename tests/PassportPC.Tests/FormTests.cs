@@ -119,7 +119,11 @@ namespace PassportPC.Tests
         {
             MemoryModules(2, 34, 26);
             using (var form = new Form1())
-                Assert.Contains("(DDR6)", Text(form, "lblRam"));
+                Assert.Contains("(DDR5)", Text(form, "lblRam"));
+
+            MemoryModules(30);
+            using (var form = new Form1())
+                Assert.Contains("(LPDDR4)", Text(form, "lblRam"));
 
             MemoryModules(2, 0);
             using (var form = new Form1())
