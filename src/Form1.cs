@@ -411,7 +411,7 @@ namespace PassportPC
                 {
                     gpuInfo = Convert.ToString(gpu["Name"]);
 
-                    ulong ramBytes = Convert.ToUInt64(gpu["AdapterRAM"]);
+                    ulong ramBytes = AdapterMemory(gpu);
                     gpuRamInfo = (ramBytes / 1024.0 / 1024.0 / 1024.0).ToString("F0") + " ГБ";
 
                     lblGpu.Text = "ВИДЕОКАРТА:      " + gpuInfo;
@@ -420,6 +420,18 @@ namespace PassportPC
                 }
             }
             catch { }
+        }
+
+        /// <summary>
+        /// AdapterRAM is 32-bit and stops near 4 GB, so the full size is read from the card's driver
+        /// key when it has one.
+        /// </summary>
+        static ulong AdapterMemory(ManagementObject gpu)
+        {
+            using (var device = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + gpu["PNPDeviceID"]))
+            using (var driver = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\Class\" + device?.GetValue("Driver")))
+                if (driver?.GetValue("HardwareInformation.qwMemorySize") is long size) return (ulong)size;
+            return Convert.ToUInt64(gpu["AdapterRAM"] ?? 0);
         }
 
 /// <summary>
@@ -537,7 +549,7 @@ void CreateHtmlReport()
         foreach (ManagementObject gpu in gpuSearcher.Get()) {
             // Controllers that report zero memory are skipped, so the first one with a non-zero
             // size is used; otherwise 2 GB stays.
-            ulong bytes = Convert.ToUInt64(gpu["AdapterRAM"] ?? 0);
+            ulong bytes = AdapterMemory(gpu);
             if (bytes > 0) {
                 totalVideoMemoryGb = bytes / 1073741824.0;
                 break;

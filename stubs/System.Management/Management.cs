@@ -103,9 +103,14 @@ namespace System.Management
                     foreach (string card in Numbered("sys/class/drm", "card"))
                     {
                         var device = Fields(Read(Path.Combine(card, "device/uevent")), '=');
+                        ulong? vram = Number(Read(Path.Combine(card, "device/mem_info_vram_total")));
+                        string slot = Value(device, "PCI_SLOT_NAME");
+                        // AdapterRAM is a uint32 in WMI, so a card past 4 GB stops at its top; stubs/registry.sh
+                        // writes the full size into the driver key that PNPDeviceID leads to.
                         rows.Add(new ManagementObject()
                             .Set("Name", Value(device, "DRIVER"))
-                            .Set("AdapterRAM", Number(Read(Path.Combine(card, "device/mem_info_vram_total")))));
+                            .Set("PNPDeviceID", slot == null ? null : @"PCI\" + slot)
+                            .Set("AdapterRAM", (uint?)(vram > uint.MaxValue ? uint.MaxValue : vram)));
                     }
                     break;
             }

@@ -20,6 +20,7 @@ namespace PassportPC.Tests
     {
         static readonly string Temp = Path.Combine(Path.GetTempPath(), "PassportPC.Tests");
         const string CurrentVersion = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion";
+        const string DisplayDriver = @"SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000";
         readonly string root = Path.Combine(Temp, "machine");
 
         public FormTests()
@@ -33,8 +34,11 @@ namespace PassportPC.Tests
             Write("proc/meminfo", "MemTotal:       16777216 kB\nMemFree:         1048576 kB\nMemAvailable:    8388608 kB\n");
             MemoryModules(26);
             Write("sys/class/drm/card0/device/uevent", "DRIVER=testgpu\nPCI_SLOT_NAME=0000:01:00.0\n");
-            Write("sys/class/drm/card0/device/mem_info_vram_total", "4294967296\n");
+            Write("sys/class/drm/card0/device/mem_info_vram_total", "17179869184\n");
             Registry.LocalMachine.CreateSubKey(CurrentVersion).SetValue("DisplayVersion", "7 (test)");
+            // WMI's AdapterRAM stops at 4 GB; the card's driver key holds its 16 GB.
+            Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\PCI\0000:01:00.0").SetValue("Driver", DisplayDriver.Substring(DisplayDriver.IndexOf('{')));
+            Registry.LocalMachine.CreateSubKey(DisplayDriver).SetValue("HardwareInformation.qwMemorySize", 17179869184L, RegistryValueKind.QWord);
         }
 
         [Fact]
@@ -48,7 +52,7 @@ namespace PassportPC.Tests
                 Assert.Matches(@"^ПРОЦЕССЫ: +\d+ активно$", Text(form, "lblProcesses"));
                 Assert.Matches(@"^ОЗУ \(RAM\): +\d+ ГБ \(DDR4\) - занято \d+% ", Text(form, "lblRam"));
                 Assert.Equal("ВИДЕОКАРТА:      testgpu", Text(form, "lblGpu"));
-                Assert.Equal("ВИДЕОПАМЯТЬ:     4 ГБ", Text(form, "lblGpuRam"));
+                Assert.Equal("ВИДЕОПАМЯТЬ:     16 ГБ", Text(form, "lblGpuRam"));
             }
         }
 
@@ -70,13 +74,13 @@ namespace PassportPC.Tests
                 string[] txt = File.ReadAllLines(Path.Combine(folder, "PassportPC.txt"));
                 Assert.Equal(new[] { "ПАСПОРТ ПК", "", "Test OS 7 (test)", "Test CPU 8000", "8 Ядер / 16 Потоков" }, txt.Take(5));
                 Assert.Contains("(DDR4)", txt[6]);
-                Assert.Equal(new[] { "testgpu", "4 ГБ" }, txt.Skip(8).Take(2));
+                Assert.Equal(new[] { "testgpu", "16 ГБ" }, txt.Skip(8).Take(2));
 
                 string html = File.ReadAllText(Path.Combine(folder, "PassportPC.html"));
                 Assert.Contains("<div class='os'>Test OS 7 (test)</div>", html);
                 Assert.Contains("<p><b>Видеокарта:</b> testgpu</p>", html);
-                // 8 cores / 16 threads, 8 GB free, 4 GB of video memory and the disk defaults.
-                Assert.Contains("Скорость: 114 Км/ч", html);
+                // 8 cores / 16 threads, 8 GB free, 16 GB of video memory and the disk defaults.
+                Assert.Contains("Скорость: 144 Км/ч", html);
             }
             finally
             {
