@@ -285,8 +285,8 @@ namespace PassportPC
 
                 // If the key or value is missing, the exception lands in the catch and the label
                 // shows the fallback text.
-                var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion");
-                display = Convert.ToString(key.GetValue("DisplayVersion"));
+                using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+                    display = Convert.ToString(key.GetValue("DisplayVersion"));
 
                 // The OS name loses its "Microsoft " prefix before the display version is
                 // appended.
@@ -435,13 +435,21 @@ namespace PassportPC
         }
 
 /// <summary>
-/// TXT is written first; an exception in either writer skips the success message.
+/// TXT is written first; an exception in either writer shows its error instead of the success
+/// message.
 /// </summary>
 private void BtnReport_Click(object sender, EventArgs e)
 {
-    CreateTxtReport();
-    CreateHtmlReport();
-    MessageBox.Show("HTML и TXT отчёты успешно созданы!");
+    try
+    {
+        CreateTxtReport();
+        CreateHtmlReport();
+        MessageBox.Show("HTML и TXT отчёты успешно созданы!");
+    }
+    catch (Exception ex)
+    {
+        MessageBox.Show("Не удалось создать отчёт: " + ex.Message);
+    }
 }
 
 /// <summary>

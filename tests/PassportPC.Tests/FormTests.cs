@@ -67,9 +67,10 @@ namespace PassportPC.Tests
             {
                 using (var form = new Form1())
                 {
-                    // As BtnReport_Click does, without its MessageBox.
-                    Call(form, "CreateTxtReport");
-                    Call(form, "CreateHtmlReport");
+                    Assert.Equal("HTML и TXT отчёты успешно созданы!", ClickReport(form));
+                    // A folder no one can write to: the click shows the error instead of throwing.
+                    Directory.SetCurrentDirectory("/proc");
+                    Assert.StartsWith("Не удалось создать отчёт: ", ClickReport(form));
                 }
                 string[] txt = File.ReadAllLines(Path.Combine(folder, "PassportPC.txt"));
                 Assert.Equal(new[] { "ПАСПОРТ ПК", "", "Test OS 7 (test)", "Test CPU 8000", "8 Ядер / 16 Потоков" }, txt.Take(5));
@@ -185,9 +186,26 @@ namespace PassportPC.Tests
             return Field<Label>(form, label).Text;
         }
 
-        static void Call(Form1 form, string method)
+        /// <summary>Clicks the report button and returns the text of the message box it opens, closing it.</summary>
+        static string ClickReport(Form1 form)
         {
-            typeof(Form1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+            string message = null;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open != form).ToList())
+                    {
+                        // Mono's message box keeps its text in msgbox_text.
+                        message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                typeof(Form1).GetMethod("BtnReport_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, EventArgs.Empty });
+            }
+            return message;
         }
     }
 }
