@@ -14,16 +14,17 @@ printf '<values><value name="DisplayVersion" type="string">%s</value></values>\n
 
 # The card's PNPDeviceID (PCI\ and its slot) names its Enum key, whose Driver value names the display
 # class key that holds HardwareInformation.qwMemorySize.
+display='{4d36e968-e325-11ce-bfc1-08002be10318}'
 for card in "$root"/sys/class/drm/card*; do
     number=${card##*/card}
     [[ $number =~ ^[0-9]+$ ]] || continue
     slot=$(sed -n 's/^PCI_SLOT_NAME=//p' "$card/device/uevent" 2>/dev/null || true)
     vram=$(cat "$card/device/mem_info_vram_total" 2>/dev/null || true)
     [[ -n $slot && -n $vram ]] || continue
-    driver=$(printf '{4d36e968-e325-11ce-bfc1-08002be10318}\\%04d' "$number")
+    index=$(printf '%04d' "$number")
     key="$machine/system/currentcontrolset/enum/pci/$slot"
-    class="$machine/system/currentcontrolset/control/class/${driver/\\//}"
+    class="$machine/system/currentcontrolset/control/class/$display/$index"
     mkdir -p "$key" "$class"
-    printf '<values><value name="Driver" type="string">%s</value></values>\n' "$driver" > "$key/values.xml"
+    printf '<values><value name="Driver" type="string">%s</value></values>\n' "$display\\$index" > "$key/values.xml"
     printf '<values><value name="HardwareInformation.qwMemorySize" type="qword">%s</value></values>\n' "$vram" > "$class/values.xml"
 done

@@ -20,7 +20,7 @@ namespace PassportPC.Tests
     {
         static readonly string Temp = Path.Combine(Path.GetTempPath(), "PassportPC.Tests");
         const string CurrentVersion = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion";
-        const string DisplayDriver = @"SYSTEM\CurrentControlSet\Control\Class\{4d36e968-e325-11ce-bfc1-08002be10318}\0000";
+        const string DisplayDriver = @"{4d36e968-e325-11ce-bfc1-08002be10318}\0000";
         readonly string root = Path.Combine(Temp, "machine");
 
         public FormTests()
@@ -37,8 +37,8 @@ namespace PassportPC.Tests
             Write("sys/class/drm/card0/device/mem_info_vram_total", "17179869184\n");
             Registry.LocalMachine.CreateSubKey(CurrentVersion).SetValue("DisplayVersion", "7 (test)");
             // WMI's AdapterRAM stops at 4 GB; the card's driver key holds its 16 GB.
-            Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\PCI\0000:01:00.0").SetValue("Driver", DisplayDriver.Substring(DisplayDriver.IndexOf('{')));
-            Registry.LocalMachine.CreateSubKey(DisplayDriver).SetValue("HardwareInformation.qwMemorySize", 17179869184L, RegistryValueKind.QWord);
+            Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Enum\PCI\0000:01:00.0").SetValue("Driver", DisplayDriver);
+            Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Control\Class\" + DisplayDriver).SetValue("HardwareInformation.qwMemorySize", 17179869184L, RegistryValueKind.QWord);
         }
 
         [Fact]
