@@ -347,15 +347,15 @@ namespace PassportPC
                 foreach (ManagementObject m in searcher.Get())
                 {
                     // A null property becomes 0, which matches no code.
-                    int t1 = Convert.ToInt32(m["SMBIOSMemoryType"] ?? 0);
-                    if (t1 == 24) { memoryType = "DDR3"; break; }
-                    if (t1 == 26) { memoryType = "DDR4"; break; }
-                    if (t1 == 30) { memoryType = "LPDDR4"; break; }
-                    if (t1 == 34) { memoryType = "DDR5"; break; }
+                    int smbiosCode = Convert.ToInt32(m["SMBIOSMemoryType"] ?? 0);
+                    if (smbiosCode == 24) { memoryType = "DDR3"; break; }
+                    if (smbiosCode == 26) { memoryType = "DDR4"; break; }
+                    if (smbiosCode == 30) { memoryType = "LPDDR4"; break; }
+                    if (smbiosCode == 34) { memoryType = "DDR5"; break; }
 
-                    int t2 = Convert.ToInt32(m["MemoryType"] ?? 0);
-                    if (t2 == 20) { memoryType = "DDR"; break; }
-                    if (t2 == 21) { memoryType = "DDR2"; break; }
+                    int memoryCode = Convert.ToInt32(m["MemoryType"] ?? 0);
+                    if (memoryCode == 20) { memoryType = "DDR"; break; }
+                    if (memoryCode == 21) { memoryType = "DDR2"; break; }
                 }
 
                 ramInfo = totalGB.ToString("F0")
