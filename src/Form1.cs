@@ -569,7 +569,7 @@ void CreateHtmlReport()
     // 2. РАСЧЕТ КОЭФФИЦИЕНТОВ СКОРОСТИ
     // ==========================================
     
-    double cpuBase = Math.Sqrt((double)cores / 4.0);
+    double cpuBase = Math.Sqrt(cores / 4.0);
     // Threads add at most a modest bonus: 8 cores and 16 threads give 1.414 * 1.062, about 1.50.
     double hyperFactor = 0.85 + 0.15 * Math.Sqrt((double)totalLogicalThreads / cores);
     double cpuF = Clamp(cpuBase * hyperFactor, 0.25, 2.5);
