@@ -283,8 +283,8 @@ namespace PassportPC
                     break;
                 }
 
-                // If the key or value is missing, the exception lands in the catch and the label
-                // shows the fallback text.
+                // If the key is missing, the exception lands in the catch and the label shows the
+                // fallback text; a missing value leaves the display version empty.
                 using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
                     display = Convert.ToString(key.GetValue("DisplayVersion"));
 
